@@ -108,13 +108,13 @@ public class PitchTracker : MonoBehaviour
         for (i = 0; i < binSize; i++)
         {
 
-            // maxValue stays 0 in this loop, so every bin above threshold is recorded. With five
-            // or fewer peaks no sort happens and peaks[0] is the lowest bin above threshold.
+            // maxValue stays 0 in this loop, so every bin above threshold is recorded. The peaks
+            // are kept sorted, so peaks[0] is the loudest bin above threshold.
             if (spectrum[i] > maxValue && spectrum[i] > threshold)
             {
                 peaks.Add(new Peak(this.spectrum[i], i));
 
-                if (peaks.Count > 5)
+                if (peaks.Count > 1)
                 {
                     peaks.Sort(new AmpComparer());
 
