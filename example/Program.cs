@@ -1,7 +1,6 @@
 // The start: does the engine's part. Builds each scene's objects in code, feeds the microphone from
 // a WAV file and turns typed commands into clicks, key presses and time.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using NAudio.Wave;
@@ -27,14 +26,12 @@ public static class Example
 
     public static float[] Read(string path)
     {
-        List<float> samples = new List<float>();
         using (WaveFileReader reader = new WaveFileReader(path))
         {
-            float[] f;
-            while ((f = reader.ReadNextSampleFrame()) != null)
-                samples.Add(f[0]);
+            float[] samples = new float[reader.SampleCount];
+            reader.ToSampleProvider().Read(samples);
+            return samples;
         }
-        return samples.ToArray();
     }
 
     public static string Start()
