@@ -112,9 +112,8 @@ public static class Example
         pitchLine.player = collision.gameObject;
         pitchLine.wave = mf.gameObject;
 
-        // Children of levelObjects scroll twice its speed: 5 units a second.
         World world = new GameObject("world").AddComponent<World>();
-        world.movement = 2.5f;
+        world.movement = 5f;
         world.levelObjects = new GameObject("levelObjects");
         Obstacle(world, "trigger", 4f, 0f, 2f).isTrigger = true;
         Obstacle(world, "tentakel", 8f, -4f, 2f).gameObject.tag = "Tentakel";

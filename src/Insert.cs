@@ -21,9 +21,10 @@ public class Insert : MonoBehaviour
         {
             SceneManager.LoadScene("Menu");
         }
-        else if (Input.GetKeyDown(KeyCode.Space))
+        else if (Input.GetKeyDown(KeyCode.Space) && (isStopped || Time.timeScale > 0f))
         {
-            // isStopped records only the toggles made here, not freezes set by other scripts.
+            // isStopped records only the toggles made here, so Space pauses only a running game and
+            // leaves freezes set by other scripts alone.
             if (!isStopped)
             {
                 Time.timeScale = 0f;

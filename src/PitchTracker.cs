@@ -51,8 +51,9 @@ public class PitchTracker : MonoBehaviour
         source.clip = Microphone.Start(null, true, 10, samplerate); //Starts recording
         source.loop = true; //Set to true if the audio source should restart when the clip has played 
         // Blocks until the microphone has delivered samples, so Play does not start on an empty
-        // clip.
-        while (!(Microphone.GetPosition(null) > 0)) { } //wait until the recording has started.
+        // clip. Without a microphone, or without the right to use it, nothing is recording and
+        // the level goes on in silence.
+        while (Microphone.IsRecording(null) && !(Microphone.GetPosition(null) > 0)) { } //wait until the recording has started.
         source.Play(); // Plays the clip
 
 
@@ -60,6 +61,11 @@ public class PitchTracker : MonoBehaviour
         // audible.
         masterMixer.SetFloat("masterVolume", -80);
 
+    }
+
+    void OnDestroy()
+    {
+        Microphone.End(null); //Stops recording
     }
 
     void Update()

@@ -30,9 +30,9 @@ public class World : MonoBehaviour
 
     void FixedUpdate()
     {
-        // The result includes levelObjects itself. Because a parent's shift has already carried
-        // its children, a direct child ends up moving two steps and deeper objects move more.
-        Transform[] worldGameObjects = levelObjects.GetComponentsInChildren<Transform>();
+        // Only levelObjects itself is shifted: its shift carries everything under it, so nested
+        // objects keep their places.
+        Transform[] worldGameObjects = { levelObjects.transform };
 
         for (int i = 0; i < worldGameObjects.Length; i++)
         {

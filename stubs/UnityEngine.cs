@@ -93,7 +93,11 @@ namespace UnityEngine
             if (o is GameObject g)
             {
                 Engine.objects.Remove(g);
-                g.components.ForEach(c => c.destroyed = true);
+                foreach (Component c in g.components)
+                {
+                    Engine.Send(c, "OnDestroy");
+                    c.destroyed = true;
+                }
                 g.transform.children.ForEach(t => Destroy(t.gameObject));
                 g.onDestroy?.Invoke();
             }
@@ -129,7 +133,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => transform.Tree().SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
     }
 
     public class Component : Object
@@ -166,8 +169,6 @@ namespace UnityEngine
             p?.children.Add(this);
             position = world;
         }
-
-        internal IEnumerable<Transform> Tree() => children.SelectMany(c => c.Tree()).Prepend(this);
     }
 
     public struct Vector2
@@ -243,20 +244,23 @@ namespace UnityEngine
     public class AudioClip : Object { internal float[] data; }
 
     /// <summary>
-    /// Records the samples that the host gives it, or silence.
+    /// Records the samples that the host gives it, or silence; with no devices it records nothing.
     /// </summary>
     public static class Microphone
     {
         public static float[] samples;
+        public static string[] devices = { "WAV" };
         static bool recording;
 
         public static AudioClip Start(string device, bool loop, int lengthSec, int frequency)
         {
-            recording = true;
-            return new AudioClip { data = samples ?? new float[lengthSec * frequency] };
+            recording = devices.Length > 0;
+            return recording ? new AudioClip { data = samples ?? new float[lengthSec * frequency] } : null;
         }
 
+        public static bool IsRecording(string device) => recording;
         public static int GetPosition(string device) => recording ? 1 : 0;
+        public static void End(string device) => recording = false;
     }
 
     public class AudioSource : Behaviour
@@ -266,7 +270,7 @@ namespace UnityEngine
         bool playing;
         int position;
 
-        public void Play() => playing = true;
+        public void Play() => playing = clip != null;
 
         internal void Advance(float seconds)
         {

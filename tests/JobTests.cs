@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -97,6 +98,13 @@ public class JobTests
         PitchTracker tracker = GameObject.Find("pitchtracker").GetComponent<PitchTracker>();
         Assert.Equal(-160f, tracker.dbValue);
         Assert.Equal(0f, tracker.pitchValue.Value);
+
+        // Without a microphone the level starts all the same, in silence.
+        Microphone.devices = new string[0];
+        bool started = Task.Run(() => Run(null, "click b_start")).Wait(TimeSpan.FromSeconds(10));
+        Microphone.devices = new[] { "WAV" };
+        Assert.True(started);
+        Assert.Equal(-160f, GameObject.Find("pitchtracker").GetComponent<PitchTracker>().dbValue);
     }
 
     [Fact]
@@ -107,7 +115,7 @@ public class JobTests
         Assert.Equal(db, PitchLine.instance.db, 0.2f);
         Assert.Equal(-4 + 0.8f * db, Position("player").y, 0.3f);
         Assert.Equal(Position("player").y - 6, Position("wave").y, 0.3f);
-        Assert.True(PitchLine.instance.movePlayerLeft);
+        Assert.Equal(Position("trigger").x - 1, Position("player").x, 0.15f);
         Assert.True(Position("player").x < -1);
     }
 
@@ -131,13 +139,13 @@ public class JobTests
     }
 
     [Fact]
-    public void WorldScrollsItsChildrenTwiceAsFar()
+    public void WorldScrollsLevelObjectsAsOne()
     {
         Run(null, "click b_start", "wait 15.5");
         float parent = Position("levelObjects").x;
         Assert.True(parent < 0);
-        Assert.Equal(2 * parent, Position("trigger").x - 4, 3);
-        Assert.Equal(2 * parent, Position("ende").x - 12, 3);
+        Assert.Equal(parent, Position("trigger").x - 4, 3);
+        Assert.Equal(parent, Position("ende").x - 12, 3);
         Assert.Equal(0f, Position("player").x);
     }
 
