@@ -42,7 +42,7 @@ public static class Example
     }
 
     /// <summary>
-    /// click NAME, key NAME..., or wait SECONDS; then one frame, and the state on one line.
+    /// click NAME, key NAME... (one frame), or wait SECONDS; then one frame, and the state on one line.
     /// </summary>
     public static string Command(string line)
     {
@@ -53,7 +53,8 @@ public static class Example
                 GameObject.Find(words[1])?.GetComponent<Button>()?.onClick.Invoke();
                 break;
             case "key":
-                return Frame(words.Skip(1).Select(Enum.Parse<KeyCode>).ToArray());
+                Engine.Frame(frame, words.Skip(1).Select(Enum.Parse<KeyCode>).ToArray());
+                break;
             case "wait":
                 for (int i = (int)Math.Round(double.Parse(words[1], CultureInfo.InvariantCulture) / frame); i > 0; i--)
                     Engine.Frame(frame);
@@ -62,9 +63,9 @@ public static class Example
         return Frame();
     }
 
-    static string Frame(params KeyCode[] keys)
+    static string Frame()
     {
-        Engine.Frame(frame, keys);
+        Engine.Frame(frame);
         string state = "scene=" + SceneManager.GetActiveScene().name + " timeScale=" + Time.timeScale;
         GameObject player = GameObject.Find("player");
         if (player != null)

@@ -305,8 +305,7 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> values = new Dictionary<string, float>();
-        public bool SetFloat(string name, float value) { values[name] = value; return true; }
+        public bool SetFloat(string name, float value) => true;
     }
 }
 
