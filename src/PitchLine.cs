@@ -42,7 +42,7 @@ public class PitchLine : MonoBehaviour
 
         // Sampling every 25 ms copies the tracker's dB level into db at most about 40 times a
         // second. AddTo ends the subscription when this game object is destroyed.
-        var subscription = Observable.EveryUpdate()
+        Observable.EveryUpdate()
                 .Sample(TimeSpan.FromMilliseconds(25))
                 .Do(x => Debug.Log("log"))
                 .Subscribe(a => updatePlayer(pitchtracker.dbValue))

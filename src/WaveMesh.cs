@@ -12,13 +12,12 @@ public class WaveMesh : MonoBehaviour
         // unchanged.
         m = mf.mesh;
         Vector3[] vertices = m.vertices;
-        Vector3[] normals = m.normals;
 
         for (int i = 0; i < 2; i++)
         {
             // Adding each vertex to itself doubles the positions of the first two. The mesh must
             // have at least two vertices.
-            vertices[i] += new Vector3(vertices[i].x, vertices[i].y, vertices[i].z);
+            vertices[i] += vertices[i];
         }
 
         m.vertices = vertices;

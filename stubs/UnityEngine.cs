@@ -219,7 +219,7 @@ namespace UnityEngine
     public class Camera : Behaviour { }
     public class Sprite : Object { }
     public class SpriteRenderer : Component { public Sprite sprite; }
-    public class Mesh : Object { public Vector3[] vertices, normals; }
+    public class Mesh : Object { public Vector3[] vertices; }
     public class MeshFilter : Component { public Mesh mesh; }
 
     public class LineRenderer : Component
