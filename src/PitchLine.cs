@@ -51,7 +51,7 @@ public class PitchLine : MonoBehaviour
     }
 
     public int iMaxPositions = 100;
-    public float db = 00f;
+    public float db = 0f;
     public float fallSpeed = 0.3f;
     public float fallbackSpeed = 2f;
     public bool movePlayerLeft = false;
@@ -104,11 +104,11 @@ public class PitchLine : MonoBehaviour
     }
 
 
-    void updatePlayer(float pitch)
+    void updatePlayer(float dbValue)
     {
         // The +20 offset shifts the tracker's dB reading so that about -20 dB becomes the point
         // where the player starts to rise.
-        db = pitch + 20;
+        db = dbValue + 20;
     }
 
     void AddNewPoint(float pitch)
