@@ -225,8 +225,7 @@ namespace UnityEngine
     public class LineRenderer : Component
     {
         public int numPositions;
-        public Vector3[] positions;
-        public void SetPositions(Vector3[] p) => positions = p;
+        public void SetPositions(Vector3[] positions) { }
     }
 
     public class Collider2D : Behaviour { public bool isTrigger; }
